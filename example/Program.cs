@@ -1,11 +1,11 @@
-// The start: plays the jobs in ../shared/JOBS.md on a scene built in code, through the engine
-// stand-in's frame loop and input, and prints what a player would see and hear after each step.
+// The start: plays the jobs in ../shared/JOBS.md on the scene and prints what is seen and heard.
 using System.Linq;
 using UnityEngine;
+using static UnityEngine.EngineLoop;
 using static System.Console;
 
-var s = Scene.Build();
-var heard = 0;
+var s = new Scene();
+var (ui, player, room, heard) = (s.ui, s.player, s.room, 0);
 string Triggers(Animator animator) => string.Join(" ", animator.triggers);
 void Show(string step, string seen)
 {
@@ -13,55 +13,48 @@ void Show(string step, string seen)
     heard = s.audio.effectsSource.played.Count;
     WriteLine($"{step}: {seen}; sounds [{string.Join(", ", sounds)}]");
 }
+void Walk(float x, float y, float seconds)
+{
+    Input.SetAxis("Horizontal", x);
+    Input.SetAxis("Vertical", y);
+    Run(seconds);
+    Show($"Walk ({x}, {y}) {seconds} s", $"at {player.transform.position}, facing right {player.playerRenderer.flipX}");
+}
 
-EngineLoop.Frame();
-Show("Scene start", $"fade {Triggers(s.ui.fadeAnimator)}, prompt shown {s.ui.promptImage.enabled}, game-over buttons shown {s.ui.gameOverButtons.activeSelf}, victory button shown {s.ui.victoryButton.activeSelf}, exit door {Triggers(s.room.doorExitAnimator)}");
-
-Input.SetAxis("Horizontal", 1);
-Input.SetAxis("Vertical", 1);
-EngineLoop.Run(1);
-Show("Walk up-right 1 s", $"player at {s.player.transform.position}, facing right {s.player.playerRenderer.flipX}, GameManager sees {s.gm.playerPosition.position}");
-Input.SetAxis("Horizontal", -1);
-Input.SetAxis("Vertical", 0);
-EngineLoop.Run(0.5f);
-Input.SetAxis("Horizontal", 0);
-EngineLoop.Run(0.1f);
-Show("Walk left 0.5 s, then stop", $"player at {s.player.transform.position}, facing right {s.player.playerRenderer.flipX}");
+Frame();
+Show("Start", $"fade {Triggers(ui.fadeAnimator)}, prompt {ui.promptImage.enabled}, game-over {ui.gameOverButtons.activeSelf}, victory {ui.victoryButton.activeSelf}, exit door {Triggers(room.doorExitAnimator)}");
+Walk(1, 1, 1);
+Walk(-1, 0, 0.5f);
 
 Input.PressKey(KeyCode.Z);
-EngineLoop.Frame();
-Show("Push (Z)", $"pushing {s.gm.playerPressedPush}, player animator {Triggers(s.player.playerAnimator)}");
-EngineLoop.Run(0.22f);
-Show("0.2 s later", $"pushing {s.gm.playerPressedPush}");
+Frame();
+var pushing = s.gm.playerPressedPush;
+Run(0.24f);
+Show("Push (Z)", $"animator {Triggers(player.playerAnimator)}, pushing {pushing}, 0.2 s later {s.gm.playerPressedPush}");
 
-s.room.gameObject.SendMessage("OnTriggerEnter2D", s.playerCollider);
-Show("Enter the room", $"entrance door {Triggers(s.room.doorEntranceAnimator)}");
-
+room.gameObject.SendMessage("OnTriggerEnter2D", s.playerCollider);
 s.blocks[0].transform.position = new Vector3(4, 4, 0);
 Input.PressKey(KeyCode.R);
-EngineLoop.Run(1.1f);
-Show("Reset (R), 1 s later", $"player at {s.player.transform.position}, blocks at {string.Join(" ", s.blocks.Select(b => b.transform.position))}, fade {Triggers(s.ui.fadeAnimator)}");
-EngineLoop.Run(1);
+Run(1.1f);
+Show("Enter the room, R, 1 s later", $"entrance {Triggers(room.doorEntranceAnimator)}, player at {player.transform.position}, blocks at {string.Join(" ", s.blocks.Select(b => b.transform.position))}, fade {Triggers(ui.fadeAnimator)}");
+Run(1);
 
 foreach (var block in s.blocks) s.roomSwitch.gameObject.SendMessage("OnTriggerEnter2D", block);
-Show("Two blocks onto the room switch", $"active switches {s.room.activeSwitches} of {s.room.numSwitches}");
-EngineLoop.Run(0.2f);
-Show("0.2 s later", $"sparks {s.roomSwitch.sparkEffect.sparksParticleSystem.particleCount}, exit door {Triggers(s.room.doorExitAnimator)}");
+Run(0.2f);
+Show("Two blocks onto the room switch", $"active {room.activeSwitches} of {room.numSwitches}, sparks {s.roomSwitch.sparkEffect.sparksParticleSystem.particleCount}, exit door {Triggers(room.doorExitAnimator)}");
 s.roomSwitch.gameObject.SendMessage("OnTriggerExit2D", s.blocks[0]);
-Show("A block off the room switch", $"active switches {s.room.activeSwitches}");
-
 s.levelSwitch.gameObject.SendMessage("OnTriggerEnter2D", s.blocks[1]);
-EngineLoop.Run(0.2f);
-Show("A block onto the level switch", $"activated {s.levelSwitch.activated}, switches in room {s.gm.activeSwitchesInRoom}, sparks {s.levelSwitch.sparkEffect.sparksParticleSystem.particleCount}");
+Run(0.2f);
+Show("A block off it, onto the level switch", $"room active {room.activeSwitches}, activated {s.levelSwitch.activated}, in room {s.gm.activeSwitchesInRoom}, sparks {s.levelSwitch.sparkEffect.sparksParticleSystem.particleCount}");
 s.levelSwitch.gameObject.SendMessage("OnTriggerExit2D", s.blocks[1]);
-Show("The block off the level switch", $"activated {s.levelSwitch.activated}, switches in room {s.gm.activeSwitchesInRoom}");
+Show("Off it", $"activated {s.levelSwitch.activated}, in room {s.gm.activeSwitchesInRoom}");
 
-s.ui.SetDialogueText(s.puzzle.puzzleDialogue, true);
-EngineLoop.Run(2);
-Show("Puzzle dialogue", $"'{s.ui.dialogueText.text}', finished {s.ui.textFinished}, prompt shown {s.ui.promptImage.enabled}");
+ui.SetDialogueText(s.puzzle.puzzleDialogue, true);
+Run(2);
+Show("Puzzle dialogue", $"'{ui.dialogueText.text}' finished {ui.textFinished}, prompt {ui.promptImage.enabled}");
 
-s.ui.dialogueText.text = "";
-s.player.gameObject.SendMessage("OnCollisionEnter2D", new Collision2D { collider = s.enemy });
-Show("Caught by the enemy", $"can move {s.gm.playerCanInteract}, fade {Triggers(s.ui.fadeAnimator)}, message shown {s.ui.messageObject.activeSelf}");
-EngineLoop.Run(3.6f);
-Show("3.5 s later", $"'{s.ui.dialogueText.text}' {s.ui.dialogueText.alignment} at size {s.ui.dialogueText.fontSize}, muted {s.audio.effectsSource.mute}, game-over buttons shown {s.ui.gameOverButtons.activeSelf}, player gone {s.player == null}");
+ui.dialogueText.text = "";
+player.gameObject.SendMessage("OnCollisionEnter2D", new Collision2D { collider = s.enemy });
+Show("Caught", $"can move {s.gm.playerCanInteract}, fade {Triggers(ui.fadeAnimator)}, message {ui.messageObject.activeSelf}");
+Run(3.6f);
+Show("3.5 s later", $"'{ui.dialogueText.text}' {ui.dialogueText.alignment} size {ui.dialogueText.fontSize}, muted {s.audio.effectsSource.mute}, game-over {ui.gameOverButtons.activeSelf}, player gone {player == null}");
