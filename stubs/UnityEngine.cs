@@ -118,7 +118,7 @@ public struct Vector2
     public static Vector2 operator +(Vector2 a, Vector2 b) => new(a.x + b.x, a.y + b.y);
     public static Vector2 operator *(Vector2 a, float d) => new(a.x * d, a.y * d);
     public static implicit operator Vector2(Vector3 v) => new(v.x, v.y);
-    public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0);
+    public static implicit operator Vector3(Vector2 v) => new(v.x, v.y, 0);
 }
 
 public struct Vector3
