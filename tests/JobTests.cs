@@ -127,6 +127,7 @@ public class JobTests : Scene
         Run(0.14f);
         Assert.Equal(15, roomSwitch.sparkEffect.sparksParticleSystem.particleCount);
         Exit(roomSwitch, blocks[0]);
+        Assert.Equal(1, room.activeSwitches);
         Exit(roomSwitch, blocks[1]);
         Assert.Equal(0, room.activeSwitches);
         Assert.Equal(1, Heard("SwitchOff"));
@@ -148,6 +149,8 @@ public class JobTests : Scene
     public void LevelSwitchIsQuietOffDuringDialogue()
     {
         Enter(levelSwitch, blocks[0]);
+        Enter(levelSwitch, blocks[1]);
+        Exit(levelSwitch, blocks[1]);
         Assert.True(levelSwitch.activated);
         Assert.Equal(1, gm.activeSwitchesInRoom);
         Assert.Equal(1, Heard("SwitchOn"));
