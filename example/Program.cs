@@ -1,4 +1,4 @@
-// The start: plays the jobs in ../shared/JOBS.md on the scene and prints what is seen and heard.
+// The start: plays what the scripts do on the scene and prints what is seen and heard.
 using System.Linq;
 using UnityEngine;
 using static UnityEngine.EngineLoop;

@@ -5,7 +5,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// A test a job in ../shared/JOBS.md, then the rules they rest on; each on a new scene.
+// A test for each thing the scripts do, then the rules they rest on; each on a new scene.
 public class JobTests : Scene
 {
     public JobTests() => Frame();
